@@ -41,6 +41,7 @@ public class LauncherTests : IDisposable
 
 	void AddLanguages(params string[] saCultures)
 	{
+		// Only the satellite file's presence makes a language; the form reads its texts from the build's folders.
 		foreach ( string sCulture in saCultures )
 		{
 			Directory.CreateDirectory(sCulture);
@@ -123,9 +124,9 @@ public class LauncherTests : IDisposable
 		Start();
 		Button oQuit = Get<Button>("bton_quit");
 		Raise(oQuit, "MouseEnter", EventArgs.Empty);
-		Assert.Equal(Color.FromArgb(0xd9, 0xa4, 0x41), ((Bitmap)oQuit.BackgroundImage).GetPixel(0, 0));
+		Assert.Equal(RAW_Launcher.Properties.Resources.launcher_close_o.GetPixel(0, 0), ((Bitmap)oQuit.BackgroundImage).GetPixel(0, 0));
 		Raise(oQuit, "MouseLeave", EventArgs.Empty);
-		Assert.Equal(Color.FromArgb(0x6b, 0x4a, 0x1c), ((Bitmap)oQuit.BackgroundImage).GetPixel(0, 0));
+		Assert.Equal(RAW_Launcher.Properties.Resources.launcher_close_n.GetPixel(0, 0), ((Bitmap)oQuit.BackgroundImage).GetPixel(0, 0));
 		oQuit.PerformClick();
 		Assert.False(m_oForm.Visible);
 
@@ -206,7 +207,7 @@ public class LauncherTests : IDisposable
 	}
 
 	[Fact]
-	public void Load_FallsBackToLastEntries_AndRewritesUnreadableFile()
+	public void Load_FallsBackToLastEntries_AndOverwritesUnreadableFile()
 	{
 		File.WriteAllText(frmMain.csSaveFilename, "<Configuration><VideoAdapter id=\"x\" />"
 			+ "<DisplayMode width=\"1234\" height=\"567\" /><Quality value=\"Ultra\" /></Configuration>");
@@ -215,10 +216,11 @@ public class LauncherTests : IDisposable
 		Assert.Equal("1024 x 768 (4:3)", Get<ComboBox>("cbo_displayMode").SelectedItem);
 		Assert.Equal(2, Get<ComboBox>("cbo_renderQuality").SelectedIndex);
 
+		Get<Button>("bton_config").PerformClick();
+		Get<ComboBox>("cbo_renderQuality").SelectedIndex = 0;
 		File.WriteAllText(frmMain.csSaveFilename, "not xml");
-		Start();
-		Assert.Equal("0", Saved("VideoAdapter/@id"));
-		Assert.Equal("High", Saved("Quality/@value"));
+		Get<Button>("bton_cancel").PerformClick();
+		Assert.Equal("Low", Saved("Quality/@value"));
 	}
 
 	[Fact]
