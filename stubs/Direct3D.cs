@@ -10,7 +10,7 @@ using System.IO;
 
 namespace Microsoft.DirectX.Direct3D
 {
-	public enum Format { Unknown, R5G6B5, X8R8G8B8 }
+	public enum Format { R5G6B5, X8R8G8B8 }
 
 	public struct DisplayMode
 	{

@@ -24,7 +24,6 @@ public class LauncherTests : IDisposable
 	{
 		Directory.CreateDirectory(m_sDir);
 		Environment.CurrentDirectory = m_sDir;
-		Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
 		File.WriteAllText("adapters.txt", "adapter \\\\.\\DISPLAY1 First\n640 480 X8R8G8B8\n800 600 R5G6B5\n1280 720 X8R8G8B8\n"
 			+ "1680 1050 X8R8G8B8\n1366 768 X8R8G8B8\n1920 1080 X8R8G8B8\n1920 1080 X8R8G8B8\n1600 1200 X8R8G8B8\n"
 			+ "adapter \\\\.\\DISPLAY2 Second\n800 600 X8R8G8B8\n1024 768 X8R8G8B8\n");
@@ -49,14 +48,13 @@ public class LauncherTests : IDisposable
 		}
 	}
 
-	frmMain Start()
+	void Start()
 	{
 		if ( m_oForm != null )
 			m_oForm.Dispose();
 		Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
 		m_oForm = new frmMain();
 		m_oForm.Show();
-		return m_oForm;
 	}
 
 	T Get<T>(string sName)
