@@ -31,6 +31,8 @@ namespace RAW_Launcher
 		public const string csSaveFilename = "config.xml";
 		
 		private Font m_fntCustomFont = null;
+		// Memory of each font handed to a PrivateFontCollection, which reads it until the form is gone
+		private List<IntPtr> m_caFontMemory = new List<IntPtr>();
 
 		private IContainer components = null;
 		private Button bton_play;
@@ -410,9 +412,11 @@ namespace RAW_Launcher
 				if ( streamPointer != null )
 				{
 					// Reads the whole embedded font. AddFontMemResourceEx registers it with GDI,
-					// and the PrivateFontCollection gives GDI+ a family to build the Font from.
+					// and the PrivateFontCollection gives GDI+ a family to build the Font from. The
+					// collection keeps reading the copied memory, so it is freed only in Dispose.
 					byte[] Bytes=new byte[streamPointer.Length];
 					streamPointer.Read(Bytes,0,Bytes.Length);
+					streamPointer.Close();
 
 					uint dummy = 0;
 					AddFontMemResourceEx(Bytes, Bytes.Length, IntPtr.Zero, out dummy);
@@ -423,7 +427,7 @@ namespace RAW_Launcher
 					PrivateFontCollection = new PrivateFontCollection();
 					PrivateFontCollection.AddMemoryFont(ip, Bytes.Length);
 
-					Marshal.FreeCoTaskMem(ip);
+					m_caFontMemory.Add(ip);
 				}				
 			}
 
@@ -869,6 +873,9 @@ namespace RAW_Launcher
 			if ( disposing && components != null )
 				components.Dispose();
 			base.Dispose(disposing);
+			foreach( IntPtr ip in m_caFontMemory )
+				Marshal.FreeCoTaskMem(ip);
+			m_caFontMemory.Clear();
 		}
 		#endregion
 
