@@ -498,7 +498,7 @@ namespace RAW_Launcher
 			if ( cbo_language.SelectedIndex != -1)
 			{
 				IdTempElement = doc.CreateElement("Language");
-				IdTempElement.SetAttribute("code",caLanguageISO[cbo_language.SelectedIndex].ToString());
+				IdTempElement.SetAttribute("code",caLanguageISO[cbo_language.SelectedIndex]);
 				ConfigurationElement.AppendChild(IdTempElement);
 			}
 
@@ -530,7 +530,7 @@ namespace RAW_Launcher
 				IdTempElement = doc.CreateElement("Quality");
 				// The fixed English name from caQuality is stored, not the translated item text,
 				// so the file reads the same in every language.
-				IdTempElement.SetAttribute("value",caQuality[cbo_renderQuality.SelectedIndex].ToString());
+				IdTempElement.SetAttribute("value",caQuality[cbo_renderQuality.SelectedIndex]);
 				ConfigurationElement.AppendChild(IdTempElement);
 			}
 			
@@ -798,7 +798,7 @@ namespace RAW_Launcher
 					ComboBox cbo = (ComboBox)oCtrl;
 					// The combo that raised the change is skipped so its own items are not
 					// rewritten during its event.
-					if ( (object)cbo != sender )
+					if ( cbo != sender )
 						UpdateComboBoxContent( ref cbo, resources);
 				}
 			}
@@ -819,7 +819,7 @@ namespace RAW_Launcher
 			{	
 				// Keys follow the designer naming: item 0 is "name.Items", later items are
 				// "name.Items1", "name.Items2". A missing key leaves the item as it is.
-				string str = (string)_res.GetString(_cbo.Name+".Items"+(ic>0?ic.ToString():""));
+				string str = _res.GetString(_cbo.Name+".Items"+(ic>0?ic.ToString():""));
 
 				if ( str != null )
 					_cbo.Items[ic] = str;
