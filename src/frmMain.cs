@@ -160,8 +160,7 @@ namespace RAW_Launcher
 				if ( cbo_displayMode.Items.Contains(decoratedName) )
 					continue;
 						
-				int iItemAdded;
-				iItemAdded = cbo_displayMode.Items.Add( decoratedName );
+				int iItemAdded = cbo_displayMode.Items.Add( decoratedName );
 				m_DisplayModeCollection.Add(oDisplayMode);
 		
 				if ( oDisplayMode.Width == 1280 && oDisplayMode.Height == 720 )
@@ -211,10 +210,9 @@ namespace RAW_Launcher
 			bool bWasPanelVisible = pnl_config.Visible;
 
 			// Retrieve the cultureInfo object using the selected item from combo-box.
-			System.Globalization.CultureInfo oSelectedCulture = null;
 			// Combo items were added in caLanguageISO order, so the index maps straight to the
 			// code. An index of -1 would throw here.
-			oSelectedCulture = new System.Globalization.CultureInfo(caLanguageISO[cbo_language.SelectedIndex]);
+			System.Globalization.CultureInfo oSelectedCulture = new System.Globalization.CultureInfo(caLanguageISO[cbo_language.SelectedIndex]);
 			if ( oSelectedCulture != null )
 				ApplyCulture(sender, oSelectedCulture);
 
@@ -311,9 +309,8 @@ namespace RAW_Launcher
 		#region frmMain_KeyPress
 		private void frmMain_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			char ch = e.KeyChar;
-			// 27 is Escape. KeyPreview lets the form see it before the focused control does.
-			if ( ch == 27 )
+			// KeyPreview lets the form see Escape before the focused control does.
+			if ( e.KeyChar == (char)Keys.Escape )
 			{
 				e.Handled = true;
 				Close();
@@ -349,11 +346,10 @@ namespace RAW_Launcher
 				cbo_language.Items.Add(sNativeLanguage);
 			}
 			// Find the system default language...
-			int iSysDefItemId = -1;
 			// The OS UI language is preferred, then "en", then (via SafeSelect) the last entry.
 			// Selecting fires cbo_language_SelectedIndexChanged, so the form is localized at this
 			// point.
-			iSysDefItemId = FindStringIndexFromStringArray(System.Globalization.CultureInfo.InstalledUICulture.TwoLetterISOLanguageName, caLanguageISO.ToArray());
+			int iSysDefItemId = FindStringIndexFromStringArray(System.Globalization.CultureInfo.InstalledUICulture.TwoLetterISOLanguageName, caLanguageISO.ToArray());
 			if ( iSysDefItemId == -1 )
                 iSysDefItemId = FindStringIndexFromStringArray(csDefaultLanguage, caLanguageISO.ToArray());
 			SafeSelect(ref cbo_language, iSysDefItemId);

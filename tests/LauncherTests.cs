@@ -129,7 +129,7 @@ public class LauncherTests : IDisposable
 		Assert.False(m_oForm.Visible);
 
 		Start();
-		Raise(m_oForm, "KeyPress", new KeyPressEventArgs((char)27));
+		Raise(m_oForm, "KeyPress", new KeyPressEventArgs((char)Keys.Escape));
 		Assert.True(m_oForm.IsDisposed);
 	}
 
