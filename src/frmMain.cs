@@ -213,8 +213,7 @@ namespace RAW_Launcher
 			// Combo items were added in caLanguageISO order, so the index maps straight to the
 			// code. An index of -1 would throw here.
 			System.Globalization.CultureInfo oSelectedCulture = new System.Globalization.CultureInfo(caLanguageISO[cbo_language.SelectedIndex]);
-			if ( oSelectedCulture != null )
-				ApplyCulture(sender, oSelectedCulture);
+			ApplyCulture(sender, oSelectedCulture);
 
 			pnl_config.Visible = bWasPanelVisible;
 		}
@@ -339,9 +338,6 @@ namespace RAW_Launcher
             foreach ( string sISOLanguage in caLanguageISO )
 			{
 				System.Globalization.CultureInfo oCurrentCulture = new System.Globalization.CultureInfo(sISOLanguage);
-				if ( oCurrentCulture == null )
-					throw new Exception(caLanguageISO+" is not a valid iso language code.");
-
 				string sNativeLanguage = oCurrentCulture.NativeName;
 				cbo_language.Items.Add(sNativeLanguage);
 			}
@@ -848,12 +844,9 @@ namespace RAW_Launcher
 					try
 					{
 						System.Globalization.CultureInfo ci = new CultureInfo(chosenISO);
-						if ( ci != null )
-						{
-							Trace.TraceInformation("Language resource found : \""+ci.NativeName+"\"");
+						Trace.TraceInformation("Language resource found : \""+ci.NativeName+"\"");
 
-							caLanguageISO.Add(chosenISO);
-						}
+						caLanguageISO.Add(chosenISO);
 					}
 					catch
 					{}					
