@@ -62,8 +62,8 @@ namespace RAW_Launcher
 		private Color m_colMouseOver = Color.FromArgb(255, 249, 179);
 		private Color m_colMouseOff = Color.FromArgb(168, 108, 20);
 
-		private Point m_oMousePosOnMouseClick = new Point();
-		private Point m_oFormPosOnMouseClick = new Point();
+		private Point m_oLastMousePos = new Point();
+		private Point m_oLastFormPos = new Point();
 
 		private string[] casRuntimeFile =
 		{
@@ -230,15 +230,15 @@ namespace RAW_Launcher
 			if ( e.Button != MouseButtons.None )
 			{
 				Point oFormOffset = new Point();
-				oFormOffset.X += m_oFormPosOnMouseClick.X + (oPos.X - m_oMousePosOnMouseClick.X);
-				oFormOffset.Y += m_oFormPosOnMouseClick.Y + (oPos.Y - m_oMousePosOnMouseClick.Y);
+				oFormOffset.X += m_oLastFormPos.X + (oPos.X - m_oLastMousePos.X);
+				oFormOffset.Y += m_oLastFormPos.Y + (oPos.Y - m_oLastMousePos.Y);
 				Location = oFormOffset;
 			}
 
 			// Updated on every move, not only during a drag, so each drag step starts from the
 			// latest position.
-			m_oMousePosOnMouseClick = oPos;
-			m_oFormPosOnMouseClick = Location;
+			m_oLastMousePos = oPos;
+			m_oLastFormPos = Location;
 		}
 		#endregion
 
@@ -382,19 +382,19 @@ namespace RAW_Launcher
 		#endregion
 
 		#region GetFontFromResources
-		Font GetFontFromResources(string __sFontName)
+		Font GetFontFromResources(string _sFontName)
 		{
 			Font fntRes = null;
 
 			// Load the font found in the resources
-			PrivateFontCollection PrivateFontCollection = null;
+			PrivateFontCollection oFontCollection = null;
 
-			if ( PrivateFontCollection == null )
+			if ( oFontCollection == null )
 			{	
 				System.IO.Stream streamPointer = null;
 				try
 				{
-					streamPointer = Assembly.GetExecutingAssembly().GetManifestResourceStream(__sFontName);
+					streamPointer = Assembly.GetExecutingAssembly().GetManifestResourceStream(_sFontName);
 				}
 				catch ( Exception ex ) 
 				{
@@ -416,25 +416,25 @@ namespace RAW_Launcher
 					IntPtr ip = Marshal.AllocCoTaskMem(Bytes.Length);				
 					Marshal.Copy(Bytes, 0, ip, Bytes.Length);
 
-					PrivateFontCollection = new PrivateFontCollection();
-					PrivateFontCollection.AddMemoryFont(ip, Bytes.Length);
+					oFontCollection = new PrivateFontCollection();
+					oFontCollection.AddMemoryFont(ip, Bytes.Length);
 
 					m_caFontMemory.Add(ip);
 				}				
 			}
 
-			if ( PrivateFontCollection != null && PrivateFontCollection.Families.Length > 0 )
+			if ( oFontCollection != null && oFontCollection.Families.Length > 0 )
 			{
 				try 
 				{
 					// Size 20. If the family has no regular style the constructor throws, so bold
 					// is tried instead. Returns null when the resource is missing, and
 					// ApplyCustomFont treats null as no change.
-					fntRes = new Font( PrivateFontCollection.Families[0], 20);
+					fntRes = new Font( oFontCollection.Families[0], 20);
 				}
 				catch ( Exception )
 				{
-					fntRes = new Font( PrivateFontCollection.Families[0], 20, FontStyle.Bold);
+					fntRes = new Font( oFontCollection.Families[0], 20, FontStyle.Bold);
 				}
 			}			
 			return fntRes;
@@ -730,7 +730,7 @@ namespace RAW_Launcher
 			// Localizes every open form, then the quality combo inside the panel, which the
 			// form-level combo loop does not visit.
 			foreach( Form oTempForm in Application.OpenForms )
-				Localizeform(oTempForm, sender, _culture);
+				LocalizeForm(oTempForm, sender, _culture);
 
 			// Process quality count
 			UpdateComboBoxContent(ref cbo_renderQuality, new System.ComponentModel.ComponentResourceManager(this.GetType()));
@@ -769,8 +769,8 @@ namespace RAW_Launcher
 
 		#endregion
 
-		#region Localizeform
-		public void Localizeform(Form oForm, object sender,CultureInfo _culture)
+		#region LocalizeForm
+		public void LocalizeForm(Form oForm, object sender,CultureInfo _culture)
 		{
 			// Process controls...
 			Thread.CurrentThread.CurrentUICulture = _culture;
